@@ -1,6 +1,5 @@
 /*
- * The bootstrapper application that Burn starts. Run drives the setup through a Model: detect the
- * related bundles, plan the command's action, apply it, then quit with the result.
+ * The bootstrapper application that Burn starts: through a Model it detects, plans, applies and quits.
  */
 using Microsoft.Tools.WindowsInstallerXml.Bootstrapper;
 using Primavera.Deployment.Bootstrapper.ViewModels;
@@ -17,7 +16,7 @@ namespace P6ProBootstrapperApplication
 	{
 		public int Result { get; private set; }
 
-		public bool HasRelatedBundle { get; private set; }
+		public bool HasRelatedBundle => this.RelatedBundleDictionary.Count > 0;
 
 		public Dictionary<string, Version> RelatedBundleDictionary { get; } = new Dictionary<string, Version>();
 
@@ -50,45 +49,24 @@ namespace P6ProBootstrapperApplication
 			this.DetectRelatedBundle += (sender, e) =>
 			{
 				this.RelatedBundleDictionary[e.ProductCode] = e.Version;
-				this.HasRelatedBundle = true;
 				this.IsDowngrade |= e.Operation == RelatedOperation.Downgrade;
 			};
-			this.DetectComplete += (sender, e) =>
-			{
-				if (this.Finish(e.Status, InstallationState.Detected))
-				{
-					model.InvokePlan(model.Command.Action);
-				}
-			};
+			this.DetectComplete += (sender, e) => this.Finish(e.Status, InstallationState.Detected, () => model.InvokePlan(model.Command.Action));
 			this.PlanRelatedBundle += (sender, e) => e.State = this.RelatedBundleAction;
-			this.PlanComplete += (sender, e) =>
-			{
-				if (this.Finish(e.Status, InstallationState.Applying))
-				{
-					this.Engine.Apply(IntPtr.Zero);
-				}
-			};
-			this.ApplyComplete += (sender, e) =>
-			{
-				this.Finish(e.Status, InstallationState.Applied);
-				model.CloseBootstrapperApplication();
-			};
+			this.PlanComplete += (sender, e) => this.Finish(e.Status, InstallationState.Applying, () => this.Engine.Apply(IntPtr.Zero));
+			this.ApplyComplete += (sender, e) => this.Finish(e.Status, InstallationState.Applied, model.CloseBootstrapperApplication);
 			this.State = InstallationState.Detecting;
 			this.Engine.Detect();
 			this._closed.WaitOne();
 			this.Engine.Quit(this.Result);
 		}
 
-		// Takes a stage's status as the result; a failed status also closes the application.
-		private bool Finish(int status, InstallationState next)
+		// Takes a stage's status as the result, then takes the next step, or closes on a failure.
+		private void Finish(int status, InstallationState next, Action step)
 		{
 			this.Result = status;
 			this.State = status < 0 ? InstallationState.Failed : next;
-			if (status < 0)
-			{
-				this.CloseBootstrapperApplication();
-			}
-			return status >= 0;
+			(status < 0 ? this.CloseBootstrapperApplication : step)();
 		}
 
 		private ManualResetEvent _closed = new ManualResetEvent(false);

@@ -1,6 +1,5 @@
 /*
- * The types that screens share: the stages of the setup, the running bundle, and the interfaces
- * and event arguments of the model and of page navigation.
+ * The setup's stages and bundle, and the interfaces and event arguments of the model and navigation.
  */
 using System;
 
@@ -48,15 +47,12 @@ namespace Primavera.Deployment.Bootstrapper.ViewModels.Interfaces
 		{
 			this.OldViewName = oldViewName;
 			this.NewViewName = newViewName;
-			this.OldViewType = oldViewType;
 			this.NewViewType = newViewType;
 		}
 
 		public string OldViewName { get; }
 
 		public string NewViewName { get; }
-
-		public Type OldViewType { get; }
 
 		public Type NewViewType { get; }
 	}
