@@ -40,9 +40,9 @@ namespace P6ProBootstrapperApplication
 			}
 		}
 
-		public event EventHandler<Primavera.Deployment.Bootstrapper.ViewModels.Interfaces.BootstrapperNavigationEventArgs> BeginNavigation;
+		public event EventHandler<BootstrapperNavigationEventArgs> BeginNavigation;
 
-		public event EventHandler<Primavera.Deployment.Bootstrapper.ViewModels.Interfaces.BootstrapperNavigationEventArgs> EndNavigation;
+		public event EventHandler<BootstrapperNavigationEventArgs> EndNavigation;
 
 		public void NavigateTo<PageViewModel>() where PageViewModel : IPageViewModel
 		{
