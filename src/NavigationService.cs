@@ -19,7 +19,7 @@ namespace P6ProBootstrapperApplication
 		public void NavigateTo(string Name)
 		{
 			// First throws InvalidOperationException when no page was registered under this name.
-			KeyValuePair<string, Type> pageEntry = this._vmDict.First((KeyValuePair<string, Type> x) => x.Key == Name);
+			KeyValuePair<string, Type> pageEntry = this._vmDict.First(x => x.Key == Name);
 			this.DoNavigation(pageEntry, true);
 		}
 
@@ -48,7 +48,7 @@ namespace P6ProBootstrapperApplication
 		{
 			// When one type is registered under several names, the first pair the dictionary
 			// enumerates is used.
-			KeyValuePair<string, Type> pageEntry = this._vmDict.First((KeyValuePair<string, Type> x) => x.Value == typeof(PageViewModel));
+			KeyValuePair<string, Type> pageEntry = this._vmDict.First(x => x.Value == typeof(PageViewModel));
 			this.DoNavigation(pageEntry, true);
 		}
 
