@@ -19,8 +19,7 @@ namespace P6ProBootstrapperApplication
 		public void NavigateTo(string Name)
 		{
 			// First throws InvalidOperationException when no page was registered under this name.
-			KeyValuePair<string, Type> pageEntry = this._vmDict.First(x => x.Key == Name);
-			this.DoNavigation(pageEntry, true);
+			this.DoNavigation(this._vmDict.First(x => x.Key == Name), true);
 		}
 
 		public void Register<PageViewModel>(string Name) where PageViewModel : IPageViewModel
@@ -48,8 +47,7 @@ namespace P6ProBootstrapperApplication
 		{
 			// When one type is registered under several names, the first pair the dictionary
 			// enumerates is used.
-			KeyValuePair<string, Type> pageEntry = this._vmDict.First(x => x.Value == typeof(PageViewModel));
-			this.DoNavigation(pageEntry, true);
+			this.DoNavigation(this._vmDict.First(x => x.Value == typeof(PageViewModel)), true);
 		}
 
 		private void DoNavigation(KeyValuePair<string, Type> newPage, bool AddToHistory = true)
@@ -72,8 +70,7 @@ namespace P6ProBootstrapperApplication
 		{
 			// Stack.Pop throws InvalidOperationException on empty history. Returning from C to B
 			// pops B and pushes nothing, leaving A on the stack.
-			KeyValuePair<string, Type> pageEntry = this._history.Pop();
-			this.DoNavigation(pageEntry, false);
+			this.DoNavigation(this._history.Pop(), false);
 		}
 
 		protected string _currentViewName = string.Empty;
